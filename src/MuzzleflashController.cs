@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class MuzzleflashController : MonoBehaviour
+{
+    public GameObject muzzleSmoke;
+
+    /// <summary>
+    /// Smoke is spawned at the flash's position and only copies its rotation when the flash is
+    /// rotated.
+    /// </summary>
+    public void SpawnSmoke()
+    {
+        GameObject newSmoke = Instantiate(muzzleSmoke, transform.position, Quaternion.identity);
+        if (transform.localRotation.eulerAngles.z != 0)
+        {
+            Quaternion newRotation = newSmoke.transform.localRotation;
+            // Only the raw quaternion z component is copied, not the angle.
+            newRotation.z = transform.localRotation.z;
+            newSmoke.transform.localRotation = newRotation;
+        }
+    }
+}
