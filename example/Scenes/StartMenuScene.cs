@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Example
+{
+    public static class StartMenuScene
+    {
+        public static void Build() { }
+    }
+}

@@ -1,0 +1,63 @@
+// Stand-ins for Unity's UI (UnityEngine.UI Text, Image, Button, Toggle, Dropdown) and event
+// system (UnityEngine.EventSystems EventSystem, EventTrigger): they hold state; the host's `show`
+// reads it and `send` plays the part of a click.
+using System.Collections.Generic;
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        public Color color = Color.white;
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1f;
+    }
+
+    public class Selectable : Behaviour
+    {
+        public bool interactable = true;
+        public void Select() => EventSystems.EventSystem.current?.SetSelectedGameObject(gameObject);
+    }
+
+    public class Button : Selectable { }
+
+    public class Toggle : Selectable
+    {
+        public bool isOn;
+    }
+
+    public class Dropdown : Selectable
+    {
+        public int value;
+        public List<string> options = new List<string>();
+        public void ClearOptions() => options.Clear();
+        public void AddOptions(List<string> list) => options.AddRange(list);
+        public void RefreshShownValue() { }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : MonoBehaviour
+    {
+        public static EventSystem current { get; set; }
+        public GameObject firstSelectedGameObject;
+        [System.NonSerialized] GameObject selected;
+        public GameObject currentSelectedGameObject => selected != null ? selected : null;
+
+        public void SetSelectedGameObject(GameObject selection) => selected = selection;
+        void OnEnable() => current = this;
+        void Start() => selected = firstSelectedGameObject;
+    }
+
+    public class EventTrigger : Behaviour { }
+}
