@@ -501,9 +501,7 @@ public class LobbyController : MonoBehaviour
 
             //render joystick drawer
             getControllerArray()[indexPlayerNo].gameObject.SetActive(true);
-            // This writes into a new array that getControllerColorsArray returns, so the BG images
-            // are not changed.
-            getControllerColorsArray()[indexPlayerNo] = selectedColour;
+            getControllerColorsArray()[indexPlayerNo].color = selectedColour;
 
             //init selection with current head / init = true
             SetIcon(indexPlayerNo, true, true);
@@ -604,11 +602,11 @@ public class LobbyController : MonoBehaviour
     }
 
     //returns all controller color as as array
-    private Color[] getControllerColorsArray()
+    private Image[] getControllerColorsArray()
     {
-        return new Color[]
+        return new Image[]
         {
-            controller1BG.color, controller2BG.color, controller3BG.color, controller4BG.color
+            controller1BG, controller2BG, controller3BG, controller4BG
         };
     }
 
@@ -659,7 +657,7 @@ public class LobbyController : MonoBehaviour
             }
 
             getControllerArray()[indexPlayerNo].gameObject.SetActive(false);
-            getControllerColorsArray()[indexPlayerNo] = UnselectedColour;
+            getControllerColorsArray()[indexPlayerNo].color = UnselectedColour;
         }
 
         //check if all players to be countdown

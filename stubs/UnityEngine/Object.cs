@@ -250,7 +250,7 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(c => c.owner == this && c.root == routine);
         public void StopCoroutine(Coroutine routine) => Host.StopCoroutines(c => c == routine);
         public void StopCoroutine(string methodName) => Host.StopCoroutines(c => c.owner == this && c.methodName == methodName);
-        public void StopAllCoroutines() => Host.StopCoroutines(c => c.owner == this);
+        public void StopAllCoroutines() => Host.StopCoroutines(c => c.owner == this && (c.methodName == null || !c.methodName.StartsWith("Invoke:")));
 
         public void Invoke(string methodName, float time) => Host.StartCoroutine(this, Repeat(methodName, time, -1), "Invoke:" + methodName);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>

@@ -134,7 +134,8 @@ namespace UnityEngine
             foreach (var pair in touching.Where(p => !touchPairs.Contains(p)))
             {
                 Vector2 normal = contacts[pair];
-                Vector2 point = pair.Item1.bounds.center + (Vector3)(-normal * 0.5f) * 0;
+                Bounds b = pair.Item1.bounds;
+                Vector2 point = (Vector2)b.center - new Vector2(normal.x * b.extents.x, normal.y * b.extents.y);
                 Send(pair.Item1, "OnCollisionEnter2D", Contact(pair.Item2, pair.Item1, point, normal));
                 Send(pair.Item2, "OnCollisionEnter2D", Contact(pair.Item1, pair.Item2, point, -normal));
             }
@@ -179,6 +180,15 @@ namespace UnityEngine
         {
             int cross = 1 - axis;
             if (Get(a.max, cross) <= Get(b.min, cross) + touch || Get(a.min, cross) >= Get(b.max, cross) - touch) return d;
+            // Already inside b (b was moved onto it, or a grew): touching, and pushed out along the
+            // axis of least overlap, as the solver separates overlapping bodies.
+            float inside = Math.Min(Get(a.max, axis) - Get(b.min, axis), Get(b.max, axis) - Get(a.min, axis));
+            if (inside > touch && inside <= Math.Min(Get(a.max, cross) - Get(b.min, cross), Get(b.max, cross) - Get(a.min, cross)))
+            {
+                float sign = Get(a.center, axis) < Get(b.center, axis) ? -1 : 1;
+                Touch(mine, other, axis, sign, touching, contacts);
+                return sign < 0 ? Math.Min(d, -inside) : Math.Max(d, inside);
+            }
             if (Get(a.max, axis) <= Get(b.min, axis) + touch && d >= 0)
             {
                 float gap = Get(b.min, axis) - Get(a.max, axis);

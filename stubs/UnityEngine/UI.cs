@@ -56,7 +56,8 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selection) => selected = selection;
         void OnEnable() => current = this;
-        void Start() => selected = firstSelectedGameObject;
+        void OnDisable() { if (current == this) current = null; }
+        void Start() { if (selected == null) selected = firstSelectedGameObject; }
     }
 
     public class EventTrigger : Behaviour { }
