@@ -114,7 +114,7 @@ public class TutorialTextScript: MonoBehaviour {
 		} else {
 			if (pauseController.paused) {
 				tutorialText.gameObject.SetActive(false);
-			} else {
+			} else if (!gameController.gameOver) {
 				tutorialText.gameObject.SetActive(true);
 			}
 		}

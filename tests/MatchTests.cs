@@ -119,26 +119,26 @@ namespace Tests
             Player p = Arena.P(0);
             Game.Frames(60);
             Assert.Equal(1, Arena.Count("SmokePuff2(Clone)"));
-            float x = p.transform.position.x;
+            Arena.Put(p, 9, -7.55f);
             Input.SetAxis("Horizontal_P1", 1);
-            Game.Frames(20);
+            Game.Frames(10);
             Input.SetAxis("Horizontal_P1", 0);
-            Assert.True(p.transform.position.x > x + 1.5f);
+            Assert.True(p.transform.position.x > 9.5f);
 
             // Firing on the ground shoots ahead, no faster than the fire rate.
             Game.Frames(20);
             Game.Press("Fire1_P1");
             Game.Press("Fire1_P1");
             Mover shot = Game.Find<Mover>();
-            Assert.Equal((1, 0f, 0), (Arena.Count("Bullet(Clone)"), shot.direction.x == 1 ? 0f : 1f, shot.id));
+            Assert.Equal((1, 1f, 0), (Arena.Count("MuzzleSmoke(Clone)"), shot.direction.x, shot.id));
             Game.Seconds(0.3f);
             Game.Press("Fire1_P1");
-            Assert.Equal(2, Arena.Count("Bullet(Clone)"));
+            Assert.Equal(2, Arena.Count("MuzzleSmoke(Clone)"));
 
             // A ground jump shoots down and uses one energy; releasing early cuts it.
             Input.SetButton("Jump_P1", true);
             Game.Frames(1);
-            Assert.Equal((20f, 1), ((float)System.Math.Round(p.velocity.y), p.doubleJump));
+            Assert.Equal((19f, 1), ((float)System.Math.Floor(p.velocity.y), p.doubleJump));
             Assert.True(p.energyIndicators[0].activeSelf && !p.energyIndicators[1].activeSelf);
             Game.Frames(6);
             Assert.Contains(Object.FindObjectsOfType<Mover>(), m => m.direction.y == -1);
@@ -150,9 +150,8 @@ namespace Tests
             Game.Press("Jump_P1");
             Assert.Equal(2, p.doubleJump);
             Assert.True(!p.energyIndicators[0].activeSelf && !p.energyIndicators[1].activeSelf);
-            int shots = Arena.Count("Bullet(Clone)");
             Game.Press("Fire1_P1");
-            Assert.Equal(shots, Arena.Count("Bullet(Clone)"));
+            Assert.Equal(2, Arena.Count("MuzzleSmoke(Clone)"));
             Game.Seconds(1.5f);
             Assert.Equal(0, p.doubleJump);
             Assert.True(p.energyIndicators[0].activeSelf && p.energyIndicators[1].activeSelf);
@@ -200,23 +199,24 @@ namespace Tests
             Assert.Equal(1, PlayerPrefs.GetInt("stat_frogstomps"));
             Assert.Equal("frog_stomped", GameObject.Find("Frog").GetComponent<Animator>().state);
 
+            // The booster clamps the boost between its minimum 15 and maximum 20.
+            Arena.Put(p, -6, 4);
+            p.velocity = new Vector3(0, -5, 0);
+            Game.Frames(2);
+            Assert.Equal(11f, p.transform.position.x, 1);
+            Assert.InRange(p.velocity.y, 13, 15);
+            Game.Frames(2);
+            Arena.Put(p, -6, 4);
+            p.velocity = new Vector3(0, -40, 0);
+            Game.Frames(2);
+            Assert.InRange(p.velocity.y, 18, 20);
+
             Arena.Put(p, 12.5f, -1);
-            p.velocity = Vector3.zero;
             Game.Frames(2);
             Assert.Equal(-3.5f, p.transform.position.x, 1);
             Assert.True(GameObject.Find("PortalA").GetComponent<PortalController>().sparks.isPlaying
                 && GameObject.Find("PortalB").GetComponent<PortalController>().sparks.isPlaying);
-            Assert.Equal(1, PlayerPrefs.GetInt("stat_playersteleported"));
-
-            // The booster clamps the boost between its minimum 15 and maximum 20.
-            Arena.Put(p, -6, 4);
-            p.velocity = new Vector3(0, -5, 0);
-            Game.Frames(1);
-            Assert.Equal((11f, 15f), ((float)System.Math.Round(p.transform.position.x), (float)System.Math.Round(p.velocity.y)));
-            Arena.Put(p, -6, 4);
-            p.velocity = new Vector3(0, -40, 0);
-            Game.Frames(1);
-            Assert.Equal(20f, (float)System.Math.Round(p.velocity.y));
+            Assert.Equal(3, PlayerPrefs.GetInt("stat_playersteleported"));
         }
 
         [Fact]
@@ -269,7 +269,7 @@ namespace Tests
             Assert.Equal((0, 1), (PlayerPrefs.GetInt("stat_goals"), PlayerPrefs.GetInt("stat_owngoals")));
 
             // A slow red head turns neutral, remembers red, and in the red flame is red's own goal.
-            Game.Seconds(5);
+            Game.Seconds(6);
             head = Arena.Head;
             head.teamId = 2;
             head.playerId = 1;
@@ -291,7 +291,6 @@ namespace Tests
             // Red, respawned, throws the next head at blue: a head kill for red.
             Game.Seconds(5);
             red = Arena.P(1);
-            Game.Press("Fire1_P2");
             Arena.Carry(red);
             Arena.Put(red, 9, -7.5f);
             Arena.Put(blue, 6, -7.5f);

@@ -20,9 +20,9 @@
 // Tutorial only: TutorialWelcome (TutorialWelcomeController: HideTutorialWelcome, QuitToMenu),
 //   PromptMove, PromptHead (requiresHead), PromptDummy (ObjectExistsCheck watching Dummy),
 //   Dummy (a Player with isDummy), DummyArrow.
-// The arena (x, y): floor top at y -8, walls at x +-16, ceiling at 9. Flame_Blue at -15, blue
-// spawns -11 and -9 (Spikes above at -12.5, -2), Platform -8..-4 (top -4.85) with the Frog on it
-// at -6 and PortalB (booster) above at -6 (y 3..5), GravityZone -4..0 (y 1..8), TempleStep
+// The arena (x, y): floor top at y -8, walls at x +-16, ceiling at 9. Flame_Blue at -15, Spikes
+// at -14.25..-12.75 (y -2), blue spawns -11 and -9, Platform -8..-4 (top -4.85) with the Frog on
+// it at -6 and PortalB (booster) above at -6 (y 3..5), GravityZone -4..0 (y 1..9), TempleStep
 // -1.5..1.5 (top -7.5), WindZone 4..8 (y -6..0), red spawns 9 and 11, PortalA at 12.5 (y -2..0),
 // Flame_Red at 15. PortalA leads to -3.5, 4 (in the gravity zone), PortalB to 11, -1.
 using System;
@@ -72,17 +72,19 @@ namespace Example
             GameObject head = HeadPrefab("Head", "head", prefabs);
             GameObject goldenHead = HeadPrefab("GoldenHead", "golden_head", prefabs);
             GameObject blood = Kit.Obj("BloodParticles", prefabs, typeof(ParticleSystem));
-            Player player = PlayerPrefab(prefabs, blood);
+            GameObject[] headShotDeaths = { Kit.Obj("HeadShotDeathBlue", prefabs, typeof(Animator)), Kit.Obj("HeadShotDeathRed", prefabs, typeof(Animator)) };
+            GameObject[] groundDeaths = { Kit.Obj("GroundDeathBlue", prefabs, typeof(Animator)), Kit.Obj("GroundDeathRed", prefabs, typeof(Animator)) };
+            Player player = PlayerPrefab(prefabs, blood, headShotDeaths[0], groundDeaths[0]);
 
             // The arena.
             Solid("Floor", 0, -8.5f, 34, 1, "Obstacle", Layers.Obstacle);
             Solid("Ceiling", 0, 9.5f, 34, 1, "Obstacle", Layers.Obstacle);
-            GameObject splat = Kit.Obj("BloodSplat", prefabs, typeof(SpriteRenderer));
+            GameObject splat = Sprite(Kit.Obj("BloodSplat", prefabs, typeof(SpriteRenderer)), "blood_splat");
             foreach (float side in new[] { -1f, 1f })
                 Solid(side < 0 ? "WallLeft" : "WallRight", side * 16.5f, 0, 1, 20, "Obstacle", Layers.Obstacle, typeof(WallCollisionController))
                     .GetComponent<WallCollisionController>().bloodSprayPrefab = splat;
             Solid("Platform", -6, -5, 4, 0.3f, "Through", Layers.Through);
-            Trigger("Spikes", -12.5f, -2, 2, 0.5f, "OtherDeath");
+            Trigger("Spikes", -13.5f, -2, 1.5f, 0.5f, "OtherDeath");
 
             // Canvas: score panel, big score, winning text, pause menu, end-of-match menu.
             Transform canvas = Kit.Obj("Canvas", null, typeof(RectTransform)).transform;
@@ -151,8 +153,8 @@ namespace Example
             PlayerAssigner assigner = Kit.Add<PlayerAssigner>("PlayerAssigner");
             assigner.player = player;
             for (int i = 0; i < 8; i++) assigner.heads[i] = Kit.Asset<Sprite>("head" + i);
-            assigner.headShotDeath = new[] { Kit.Obj("HeadShotDeathBlue", prefabs, typeof(Animator)), Kit.Obj("HeadShotDeathRed", prefabs, typeof(Animator)) };
-            assigner.groundDeath = new[] { Kit.Obj("GroundDeathBlue", prefabs, typeof(Animator)), Kit.Obj("GroundDeathRed", prefabs, typeof(Animator)) };
+            assigner.headShotDeath = headShotDeaths;
+            assigner.groundDeath = groundDeaths;
             assigner.characterAnimatorController = new[] { Kit.Asset<RuntimeAnimatorController>("player_blue"), Kit.Asset<RuntimeAnimatorController>("player_red") };
             assigner.spawnPoints = new Transform[4];
             float[] spawnX = { -11, 11, -9, 9 };
@@ -230,7 +232,7 @@ namespace Example
             pc.sceneController = loader;
 
             Props(scorePanel.GetComponent<CanvasGroup>(), prefabs);
-            if (tutorial) Tutorial(gc, pc, music, scorePanel, player);
+            if (tutorial) Tutorial(gc, pc, music, scorePanel, assigner);
         }
 
         /// <summary>One of each stage prop with its script.</summary>
@@ -265,12 +267,12 @@ namespace Example
             wind.transform.localScale = new Vector3(4, 6, 1);
             Kit.Obj("Hover", wind.transform).transform.position = new Vector3(6, -2, 0);
             wind.GetComponent<WindAdjuster>().windParticles = Kit.Add<ParticleSystem>("WindParticles", wind.transform);
-            GameObject gravity = Trigger("GravityZone", -2, 4.5f, 1, 1, "FlippedGravity", typeof(GravityParticleAdjuster), typeof(SpriteRenderer));
-            gravity.transform.localScale = new Vector3(4, 7, 1);
+            GameObject gravity = Trigger("GravityZone", -2, 5, 1, 1, "FlippedGravity", typeof(GravityParticleAdjuster), typeof(SpriteRenderer));
+            gravity.transform.localScale = new Vector3(4, 8, 1);
             gravity.GetComponent<GravityParticleAdjuster>().windParticles = Kit.Add<ParticleSystem>("GravityParticles", gravity.transform);
 
             // Scenery: scrolling clouds, a torch, a banner, the crowd, a brazier, a loose gun.
-            GameObject clouds = Trigger("Clouds", 0, 7, 20, 2, "Untagged", typeof(ScrollingObject), typeof(Rigidbody2D));
+            GameObject clouds = Sprite(Trigger("Clouds", 0, 7, 20, 2, "Untagged", typeof(ScrollingObject), typeof(Rigidbody2D), typeof(SpriteRenderer)), "clouds");
             clouds.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
             clouds.GetComponent<ScrollingObject>().scrollSpeed = -0.5f;
             TorchController torch = Kit.Add<TorchController>("Torch");
@@ -279,11 +281,11 @@ namespace Example
             torch.smokeStacks = new GameObject[2];
             for (int i = 0; i < 2; i++)
             {
-                GameObject flames = Kit.Obj("FlameStack" + i, torch.transform, typeof(TorchFlameAnimationController), typeof(Animator));
+                GameObject flames = Sprite(Kit.Obj("FlameStack" + i, torch.transform, typeof(TorchFlameAnimationController), typeof(Animator), typeof(SpriteRenderer)), "torch_flame");
                 flames.GetComponent<TorchFlameAnimationController>().anim = flames.GetComponent<Animator>();
                 flames.SetActive(false);
                 torch.flameStacks[i] = flames;
-                torch.smokeStacks[i] = Kit.Obj("SmokeStack" + i, torch.transform, typeof(Animator));
+                torch.smokeStacks[i] = Sprite(Kit.Obj("SmokeStack" + i, torch.transform, typeof(Animator), typeof(SpriteRenderer)), "torch_smoke");
             }
             RandomAnimationFrame banner = Kit.Obj("Banner", null, typeof(RandomAnimationFrame), typeof(Animator)).GetComponent<RandomAnimationFrame>();
             banner.animName = "banner_wave";
@@ -308,7 +310,7 @@ namespace Example
         }
 
         /// <summary>The tutorial: the welcome screen, three prompts and the dummy to shoot.</summary>
-        static void Tutorial(GameController gc, PauseController pc, AudioSource music, GameObject scorePanel, Player playerPrefab)
+        static void Tutorial(GameController gc, PauseController pc, AudioSource music, GameObject scorePanel, PlayerAssigner assigner)
         {
             Transform canvas = GameObject.Find("Canvas").transform;
             TutorialWelcomeController welcome = Kit.Add<TutorialWelcomeController>("TutorialWelcome");
@@ -328,13 +330,15 @@ namespace Example
             Prompt("PromptHead", "CARRY THE HEAD INTO THE RED FLAME!", 0, -6, true, gc, pc);
             TutorialTextScript dummyPrompt = Prompt("PromptDummy", "SHOOT THE DUMMY!", 6, -6, false, gc, pc);
 
-            Player dummy = UnityEngine.Object.Instantiate(playerPrefab);
+            Player dummy = UnityEngine.Object.Instantiate(assigner.player);
             dummy.name = "Dummy";
             dummy.transform.position = new Vector3(10, -7.4f, 0);
             dummy.isDummy = true;
             dummy.playerId = 3;
             dummy.playerTeam = 2;
             dummy.startFlipped = true;
+            dummy.headShotDeath = assigner.headShotDeath[1];
+            dummy.groundDeath = assigner.groundDeath[1];
             dummy.horizontalAxis = "Horizontal_Dummy";
             dummy.verticalAxis = "Vertical_Dummy";
             dummy.jumpButton = "Jump_Dummy";
@@ -364,7 +368,7 @@ namespace Example
             return prompt;
         }
 
-        static Player PlayerPrefab(Transform prefabs, GameObject blood)
+        static Player PlayerPrefab(Transform prefabs, GameObject blood, GameObject headShotDeath, GameObject groundDeath)
         {
             GameObject go = Kit.Obj("Player", prefabs, typeof(Player), typeof(Rigidbody2D), typeof(Animator), typeof(AudioSource), typeof(SpriteRenderer));
             go.tag = "Player";
@@ -413,6 +417,8 @@ namespace Example
             p.smokePuffs = new GameObject[3];
             for (int i = 0; i < 3; i++) p.smokePuffs[i] = Kit.Obj("SmokePuff" + i, prefabs, typeof(Animator));
             p.bloodParticles = blood;
+            p.headShotDeath = headShotDeath;
+            p.groundDeath = groundDeath;
             p.gunDetached = Kit.Obj("GunDetached", prefabs, typeof(SoloGunScript), typeof(Rigidbody2D), typeof(BoxCollider2D));
             p.gunDetached.tag = "Debris";
             p.gunDetached.layer = Layers.Debris;

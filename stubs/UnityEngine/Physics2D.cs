@@ -46,7 +46,13 @@ namespace UnityEngine
         public float angularVelocity;
         public float gravityScale = 1f;
         public float mass = 1f;
-        public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
+        RigidbodyType2D type = RigidbodyType2D.Dynamic;
+        /// <summary>A body made Static loses its velocity, as Box2D's SetType does.</summary>
+        public RigidbodyType2D bodyType
+        {
+            get => type;
+            set { type = value; if (value == RigidbodyType2D.Static) { velocity = Vector2.zero; angularVelocity = 0; } }
+        }
         public bool isKinematic => bodyType == RigidbodyType2D.Kinematic;
         [NonSerialized] internal Vector2 force;
         [NonSerialized] internal float torque;
