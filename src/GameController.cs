@@ -103,7 +103,7 @@ public class GameController : MonoBehaviour
 
         Cursor.visible = false;
 
-        if (PlayerPrefs.HasKey("setting_time"))
+        if (PlayerPrefs.HasKey("setting_time") || (levelID == -99))
         {
             if (PlayerPrefs.GetFloat("setting_time") > 0)
             {
@@ -112,8 +112,8 @@ public class GameController : MonoBehaviour
                 timeRemaining = PlayerPrefs.GetFloat("setting_time");
             }
 
-            // This is a separate check rather than an else. Level -99 overrides a positive time
-            // setting and shows "VS" with no running timer.
+            // This is a separate check rather than an else. Level -99 overrides any time setting,
+            // saved or not, and shows "VS" with no running timer.
             if (PlayerPrefs.GetFloat("setting_time") <= 0 || (levelID == -99))
             {
                 timerIsRunning = false;

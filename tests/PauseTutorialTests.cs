@@ -111,7 +111,7 @@ namespace Tests
         [Fact]
         public void TutorialWelcomeHoldsThePauseThenTheFirstGoalEndsIt()
         {
-            GameController gc = Load("Tutorial", 180);
+            GameController gc = Load("Tutorial");
             PauseController pc = Game.Find<PauseController>();
             Game.Frames(30);
             string shown = Game.Shown();
@@ -179,17 +179,18 @@ namespace Tests
             Game.Seconds(0.3f);
             Assert.Equal(0f, move.alpha);
 
-            // The head prompt shows only while carrying; the move prompt only while not.
+            // The head prompt shows only while its player carries the head, the move prompt only while not.
             Put(p, 0.6f, -6.65f);
             Game.Seconds(0.5f);
             Assert.True(p.carryingHead);
             Assert.Equal(1f, head.alpha);
+            Game.Press("Fire1_P1");
+            Game.Seconds(0.5f);
+            Assert.False(p.carryingHead);
+            Assert.Equal(0f, head.alpha);
             Put(p, -10, -7.4f);
             Game.Seconds(0.5f);
-            Assert.Equal((0f, 0f), (move.alpha, head.alpha));
-            p.carryingHead = false;
-            Game.Seconds(0.5f);
-            Assert.Equal(1f, move.alpha);
+            Assert.Equal((1f, 0f), (move.alpha, head.alpha));
         }
 
         [Fact]
