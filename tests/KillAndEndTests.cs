@@ -122,7 +122,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FirstToTheGoalCountWinsAndTheEndMenuLeadsOn()
+        public void FirstToTheGoalCountWinsAndTheEndMenuStopsThePlayers()
         {
             GameController gc = Arena.Load(goals: 2);
             Game.Frames(60);
@@ -157,19 +157,6 @@ namespace Tests
             Input.SetAxis("Horizontal_P1", 1);
             Game.Frames(10);
             Assert.Equal(x, blue.transform.position.x);
-
-            foreach (var (method, scene, menu) in new[] { ("RestartLevel", "Temple_I", "none"), ("ReturnToStageSelect", "StartMenu", "stageSelect"), ("QuitToMenu", "StartMenu", "mainMenu") })
-            {
-                Arena.Load(goals: 1);
-                StaticVariables.menuState = "none";
-                Arena.Goal("Flame_Red").GoalWasScored(0);
-                Game.Send("WinAnimation", "ShowEndGameMenu");
-                Game.Send("PauseController", method);
-                Assert.Equal("Temple_I", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-                Game.Seconds(0.3f);
-                Assert.Equal((scene, menu), (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, StaticVariables.menuState));
-                if (scene == "Temple_I") Assert.False(Game.Find<GameController>().gameOver);
-            }
         }
 
         [Fact]

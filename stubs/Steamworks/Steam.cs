@@ -9,7 +9,6 @@ namespace Steamworks
     {
         internal static bool running;
         public static bool Init() => running = true;
-        public static void Shutdown() => running = false;
     }
 
     public static class SteamUserStats

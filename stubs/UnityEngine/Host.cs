@@ -211,7 +211,6 @@ namespace UnityEngine
             map[source.transform] = copy.transform;
             Transform from = source.transform, to = copy.transform;
             to.localPosition = from.localPosition; to.localRotation = from.localRotation; to.localScale = from.localScale;
-            if (rect) ((RectTransform)to).sizeDelta = ((RectTransform)from).sizeDelta;
             foreach (Component c in source.components.Skip(1))
                 map[c] = copy.Attach((Component)Activator.CreateInstance(c.GetType(), true));
             foreach (Transform child in source.transform)

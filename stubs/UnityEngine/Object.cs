@@ -97,7 +97,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -139,9 +138,7 @@ namespace UnityEngine
         public string tag { get => owner.tag; set => owner.tag = value; }
         public T GetComponent<T>() => owner.GetComponent<T>();
         public Component GetComponent(Type type) => owner.GetComponent(type);
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public bool CompareTag(string t) => owner.tag == t;
         public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
     }
@@ -198,7 +195,6 @@ namespace UnityEngine
             set => localPosition = parentField == null ? value : parentField.InverseTransformPoint(value);
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
 
@@ -216,7 +212,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector2 sizeDelta;
     }
 
     public class Behaviour : Component
@@ -233,7 +228,6 @@ namespace UnityEngine
                     Host.Call(m, value ? "OnEnable" : "OnDisable", null);
             }
         }
-        public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -255,7 +249,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Host.StartCoroutine(this, Repeat(methodName, time, -1), "Invoke:" + methodName);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Host.StartCoroutine(this, Repeat(methodName, time, repeatRate), "Invoke:" + methodName);
-        public void CancelInvoke() => Host.StopCoroutines(c => c.owner == this && c.methodName != null && c.methodName.StartsWith("Invoke:"));
         IEnumerator Repeat(string methodName, float time, float rate)
         {
             yield return new WaitForSeconds(time);
@@ -270,10 +263,7 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T { name = typeof(T).Name };
-    }
+    public class ScriptableObject : Object { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute

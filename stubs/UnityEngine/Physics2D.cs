@@ -53,7 +53,6 @@ namespace UnityEngine
             get => type;
             set { type = value; if (value == RigidbodyType2D.Static) { velocity = Vector2.zero; angularVelocity = 0; } }
         }
-        public bool isKinematic => bodyType == RigidbodyType2D.Kinematic;
         [NonSerialized] internal Vector2 force;
         [NonSerialized] internal float torque;
 
@@ -74,12 +73,9 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider;
-        public Collider2D otherCollider;
         public ContactPoint2D[] contacts;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public Vector2 relativeVelocity;
     }
 
     public struct RaycastHit2D
@@ -171,7 +167,7 @@ namespace UnityEngine
         }
 
         static Collision2D Contact(Collider2D other, Collider2D self, Vector2 point, Vector2 normal) =>
-            new Collision2D { collider = other, otherCollider = self, contacts = new[] { new ContactPoint2D { point = point, normal = normal } } };
+            new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = point, normal = normal } } };
 
         static void Send(Collider2D to, string message, object arg)
         {

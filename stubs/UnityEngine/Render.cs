@@ -27,7 +27,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class TrailRenderer : Renderer
@@ -40,7 +39,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
-        public float orthographicSize = 5f;
     }
 
     public class CanvasGroup : Component
@@ -91,12 +89,6 @@ namespace UnityEngine
         }
     }
 
-    public struct AnimatorStateInfo
-    {
-        internal string stateName;
-        public bool IsName(string name) => stateName == name;
-    }
-
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
@@ -124,9 +116,7 @@ namespace UnityEngine
         public void SetBool(int id, bool value) => parameters[id] = value;
         public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => parameters[id] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(StringToHash(name), out object v) && (bool)v;
         public float GetFloat(int id) => parameters.TryGetValue(id, out object v) ? (float)v : 0f;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { stateName = state };
     }
 
     public class AudioSource : Behaviour
@@ -135,7 +125,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool playOnAwake;
         [NonSerialized] float endsAt = -1f;
         [NonSerialized] public int playCount;
 

@@ -14,12 +14,10 @@ namespace UnityEngine
         internal static bool inFixedStep;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float unscaledDeltaTime => frameTime;
         public static float fixedDeltaTime => 0.02f;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameTime * scale;
         public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
-        public static int frameCount => Host.frameCount;
 
         internal static void BeginFrame()
         {
@@ -28,8 +26,6 @@ namespace UnityEngine
         }
         internal static void Reset() { time = 0; unscaledTime = 0; scale = 1f; inFixedStep = false; }
     }
-
-    public enum KeyCode { None, Space = 32, B = 98, O = 111, P = 112, X = 120 }
 
     public static class Input
     {
@@ -64,13 +60,11 @@ namespace UnityEngine
             joysticks = new string[0];
         }
 
-        public static bool GetButton(string name) => held.Contains(name);
         public static bool GetButtonDown(string name) => down.Contains(name);
         public static bool GetButtonUp(string name) => up.Contains(name);
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
         public static float GetAxisRaw(string name) => GetAxis(name);
         public static bool GetKeyDown(string name) => keysDown.Contains(name.ToLowerInvariant());
-        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key.ToString().ToLowerInvariant());
         public static string[] GetJoystickNames() => joysticks.ToArray();
     }
 
@@ -79,10 +73,8 @@ namespace UnityEngine
         static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => prefs.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => prefs[key] = value;
         public static void SetFloat(string key, float value) => prefs[key] = value;
-        public static void SetString(string key, string value) => prefs[key] = value;
         public static bool HasKey(string key) => prefs.ContainsKey(key);
         public static void DeleteKey(string key) => prefs.Remove(key);
         public static void DeleteAll() => prefs.Clear();
@@ -92,7 +84,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
@@ -143,20 +134,18 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name;
-        public int buildIndex;
     }
 
     public static class SceneManager
     {
         /// <summary>Loads the scene once the frame ends; a name not in the build's list loads nothing.</summary>
         public static void LoadScene(string sceneName) => Host.RequestLoad(sceneName);
-        public static void LoadScene(int buildIndex) => Host.RequestLoad(Host.scenes[buildIndex].Key);
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             Host.RequestLoad(sceneName);
             return new AsyncOperation { isDone = false };
         }
         public static Scene GetActiveScene() =>
-            new Scene { name = Host.activeScene, buildIndex = Host.scenes.FindIndex(s => s.Key == Host.activeScene) };
+            new Scene { name = Host.activeScene };
     }
 }

@@ -1,7 +1,6 @@
 // Stand-ins for Unity's UI (UnityEngine.UI Text, Image, Button, Toggle, Dropdown) and event
 // system (UnityEngine.EventSystems EventSystem, EventTrigger): they hold state; the host's `show`
 // reads it and `send` plays the part of a click.
-using System.Collections.Generic;
 
 namespace UnityEngine.UI
 {
@@ -13,13 +12,11 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class Selectable : Behaviour
@@ -30,19 +27,9 @@ namespace UnityEngine.UI
 
     public class Button : Selectable { }
 
-    public class Toggle : Selectable
-    {
-        public bool isOn;
-    }
+    public class Toggle : Selectable { }
 
-    public class Dropdown : Selectable
-    {
-        public int value;
-        public List<string> options = new List<string>();
-        public void ClearOptions() => options.Clear();
-        public void AddOptions(List<string> list) => options.AddRange(list);
-        public void RefreshShownValue() { }
-    }
+    public class Dropdown : Selectable { }
 }
 
 namespace UnityEngine.EventSystems
