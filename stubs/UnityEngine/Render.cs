@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Sprite : Object { }
     public class Material : Object { }
     public class RuntimeAnimatorController : Object { }
-    public class Texture2D : Object { }
 
     public class AudioClip : Object
     {
