@@ -194,6 +194,10 @@ public class MenuController : MonoBehaviour
 			if (Input.GetButtonDown("Menu_Back") || Input.GetButtonDown("Menu_Back_Joystick"))
 			{
 				menuNavigationController.ShowMainMenu("options");
+				for (int i = 0; i < variousOptions.Length; i++)
+				{
+					variousOptions[i].DeselectOption();
+				}
 				sfx[3].Play();
 			}
 		}

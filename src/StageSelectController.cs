@@ -343,6 +343,7 @@ public class StageSelectController : MonoBehaviour
             if (menuNavigationController.matchOptionsMenuActive) // back out of match options menu
             {
                 menuNavigationController.ShowStageSelectMenu("options");
+                CloseMatchOptions();
                 sfx[3].Play();
                 ResetHeadSelection();
             }

@@ -143,9 +143,15 @@ namespace Tests
             Move("Horizontal_Menu", 1);
             Assert.Contains("text TimeValue: 04:00", Game.Shown());
             Game.Press("Menu_Back");
-            Game.Send("StageSelectController", "CloseMatchOptions");
             Assert.True(Nav.stageSelectMenuActive);
             Assert.Equal(1f, Stages.buttonGroup.alpha);
+            Assert.Contains("selected: MatchOptionsButton", Game.Shown());
+            Move("Horizontal_Menu", 1);
+            Assert.Equal(240f, PlayerPrefs.GetFloat("setting_time"));
+            Game.Send("StageSelectController", "OpenMatchOptions");
+            Game.Send("MenuNavigationController", "ShowMatchOptionsMenu");
+            Assert.Contains("selected: Time", Game.Shown());
+            Game.Press("Menu_Back");
 
             Game.Press("Menu_Back");
             Assert.True(Nav.sideSelectMenuActive);

@@ -141,6 +141,9 @@ namespace Tests
             Game.Press("Menu_Back");
             Assert.True(Nav.mainMenuActive);
             Assert.Contains("selected: OptionsButton", Game.Shown());
+            System.Threading.Thread.Sleep(310);
+            Step(1);
+            Assert.Equal(0, PlayerPrefs.GetInt("setting_screenshake"));
 
             Reload();
             Game.Send("MenuNavigationController", "ShowMainOptionsMenu");
