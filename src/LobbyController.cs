@@ -275,9 +275,7 @@ public class LobbyController : MonoBehaviour
 
                 if (Horizontal != 0)
                 {
-                    // This return ends Update for the frame, so later slots and the Start and Back
-                    // checks below are skipped in that frame.
-                    if (playerIsReady[i]) return;
+                    if (playerIsReady[i]) continue;
 
                     if (playerHasSelected[i])
                     {
@@ -795,9 +793,8 @@ public class LobbyController : MonoBehaviour
     //end the countdown
     void CancelCountdown()
     {
-        // Stopping every coroutine here also stops a warning fade in progress, which can leave
-        // twoTeamsWarningActive true.
-        StopAllCoroutines();
+        StopCoroutine("GetReady");
+        StopCoroutine("Countdown");
         countdownStarted = false;
         countdownNr = 5;
         pressStartToPlay = false;

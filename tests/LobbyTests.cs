@@ -54,6 +54,7 @@ namespace Tests
             Assert.Equal("torch_flameburst_blue", Lobby.torches[0].GetComponentInChildren<Animator>().state);
             Assert.Equal("torch_flameburst_red", Lobby.torches[1].GetComponentInChildren<Animator>().state);
             Assert.Contains("text PressStart: PRESS START", Game.Shown());
+            Input.SetAxis("Horizontal_P1", 1); // a ready player holding the stick
             Game.Press("Start");
             Assert.True(Nav.stageSelectMenuActive);
             Assert.Contains("selected: Temple_IButton", Game.Shown());
@@ -69,6 +70,7 @@ namespace Tests
             Assert.True(Lobby.PressStartOverlay.activeSelf);
 
             OpenLobby();
+            Game.Seconds(2f); // the lobby's controller check runs every 0.75 s from here
             Game.Press("Jump_P1");
             Game.Press("Jump_P2");
             System.Threading.Thread.Sleep(310); // a head steps 300 ms after the pick at the soonest
