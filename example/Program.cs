@@ -67,7 +67,7 @@ namespace Example
             }
         }
 
-        /// <summary>The active scene, the selected UI object, the visible texts and the active sprites.</summary>
+        /// <summary>The active scene, the selected UI object, the visible texts and images, and the active sprites.</summary>
         public static string Show()
         {
             var sb = new System.Text.StringBuilder();
@@ -76,6 +76,8 @@ namespace Example
             sb.AppendLine("selected: " + (selected == null ? "none" : selected.name));
             foreach (Text t in Kit.All<Text>().Where(t => t.enabled && t.text != "" && Kit.Visible(t.transform)))
                 sb.AppendLine("text " + t.name + ": " + t.text.Replace("\n", " / "));
+            foreach (Image i in Kit.All<Image>().Where(i => i.enabled && Kit.Visible(i.transform)))
+                sb.AppendLine("image " + i.name + " (" + (i.sprite == null ? "none" : i.sprite.name) + ") " + i.color);
             foreach (SpriteRenderer r in Kit.All<SpriteRenderer>().Where(r => r.enabled && r.sprite != null))
                 sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "sprite {0} ({1}) at {2:F2}, {3:F2}",
                     r.name, r.sprite.name, r.transform.position.x, r.transform.position.y));

@@ -25,6 +25,15 @@ namespace Tests
             return log.ToString();
         }
 
+        /// <summary>StartMenu as the editor starts it, with its check objects.</summary>
+        static void LoadInEditor()
+        {
+            Game.Load("StartMenu");
+            Host.isEditor = true;
+            Host.LoadScene("StartMenu");
+            Host.Frame();
+        }
+
         [Fact]
         public void SceneLoaderLoadsTheNamedSceneOnly()
         {
@@ -39,6 +48,9 @@ namespace Tests
         public void PlayerPrefsCheckerDeletesOnTheThirdXInTheEditorOnly()
         {
             Game.Load("StartMenu");
+            Assert.False(PlayerPrefs.HasKey("test_int"));
+            LoadInEditor();
+            Host.isEditor = false;
             for (int i = 0; i < 3; i++) Key("x");
             Assert.DoesNotContain("test_int", Key("b"));
             Assert.True(PlayerPrefs.HasKey("test_int"));
@@ -57,6 +69,8 @@ namespace Tests
         public void OverlapCircleFindsAnObstacleWithinHalfAUnitOnItsMask()
         {
             Game.Load("StartMenu");
+            Assert.DoesNotContain("overlapping", Key("space"));
+            LoadInEditor();
             Assert.Contains("overlapping withObstacle (BoxCollider2D)", Key("space"));
             GameObject obstacle = GameObject.Find("Obstacle");
             obstacle.transform.localPosition = new Vector3(8.7f, -4, 0); // 0.6 away from its near side
@@ -70,6 +84,8 @@ namespace Tests
         public void SteamAchievementTestUnlocksAchievement00WhileAchievementsAreOn()
         {
             Game.Load("StartMenu");
+            Assert.DoesNotContain("Attempting", Key("b"));
+            LoadInEditor();
             SteamUserStats.ClearAchievement("achievement_00");
             DebugModeController.achievementsMode = "achievements_off";
             Assert.Contains("Attempting to unlock Achievement", Key("b"));

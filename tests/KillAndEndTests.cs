@@ -118,7 +118,6 @@ namespace Tests
             Assert.Null(GameObject.Find("Dummy"));
             Assert.Single(Object.FindObjectsOfType<Player>());
             Assert.True(GameObject.Find("PromptDummy").GetComponent<TutorialTextScript>().disabled);
-            Assert.Null(GameObject.Find("DummyArrow"));
         }
 
         [Fact]

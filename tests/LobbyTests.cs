@@ -142,14 +142,15 @@ namespace Tests
             Game.Send("StageSelectController", "OpenMatchOptions");
             Game.Send("MenuNavigationController", "ShowMatchOptionsMenu");
             Assert.Contains("selected: Time", Game.Shown());
+            Assert.Contains("text TimeValue: 05:00", Game.Shown());
             Move("Horizontal_Menu", 1);
-            Assert.Contains("text TimeValue: 04:00", Game.Shown());
+            Assert.Contains("text TimeValue: 06:00", Game.Shown());
             Game.Press("Menu_Back");
             Assert.True(Nav.stageSelectMenuActive);
             Assert.Equal(1f, Stages.buttonGroup.alpha);
             Assert.Contains("selected: MatchOptionsButton", Game.Shown());
             Move("Horizontal_Menu", 1);
-            Assert.Equal(240f, PlayerPrefs.GetFloat("setting_time"));
+            Assert.Equal(360f, PlayerPrefs.GetFloat("setting_time"));
             Game.Send("StageSelectController", "OpenMatchOptions");
             Game.Send("MenuNavigationController", "ShowMatchOptionsMenu");
             Assert.Contains("selected: Time", Game.Shown());
@@ -164,12 +165,13 @@ namespace Tests
             Game.Seconds(0.5f);
             Game.Frames(1);
             Assert.Equal("Desert_II", Host.activeScene);
-            Assert.Equal(240f, Game.Find<GameController>().timeRemaining, 0);
+            Assert.Equal(360f, Game.Find<GameController>().timeRemaining, 0);
 
             Game.Load("StartMenu");
             Game.Send("StageSelectController", "LoadRandomStage");
             Game.Seconds(0.6f);
             Assert.Contains(Host.activeScene, Example.Scenes.Stages);
+            Assert.Equal((3, "05:00"), (Game.Find<GameController>().firstTo, Arena.Text("Timer"))); // as the untouched menu shows
         }
 
         [Fact]

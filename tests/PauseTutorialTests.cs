@@ -179,6 +179,15 @@ namespace Tests
             Game.Seconds(0.3f);
             Assert.Equal(0f, move.alpha);
 
+            // Shooting the dummy ends its prompt for good, with its player still in the box.
+            Put(p, 6, -7.55f);
+            Game.Seconds(0.5f);
+            Assert.Contains("text PromptDummyText: SHOOT THE DUMMY!", Game.Shown());
+            Game.Press("Fire1_P1");
+            Game.Seconds(1);
+            Assert.Null(GameObject.Find("Dummy"));
+            Assert.DoesNotContain("PromptDummyText", Game.Shown());
+
             // The head prompt shows only while its player carries the head, the move prompt only while not.
             Put(p, 0.6f, -6.65f);
             Game.Seconds(0.5f);

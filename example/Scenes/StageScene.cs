@@ -19,7 +19,7 @@
 //   Main Camera (CameraController), EventSystem, SteamAchievements, SceneLoader.
 // Tutorial only: TutorialWelcome (TutorialWelcomeController: HideTutorialWelcome, QuitToMenu),
 //   PromptMove, PromptHead (requiresHead), PromptDummy (ObjectExistsCheck watching Dummy),
-//   Dummy (a Player with isDummy), DummyArrow.
+//   Dummy (a Player with isDummy).
 // The arena (x, y): floor top at y -8, walls at x +-16, ceiling at 9. Flame_Blue at -15, Spikes
 // at -14.25..-12.75 (y -2), blue spawns -11 and -9, Platform -8..-4 (top -4.85) with the Frog on
 // it at -6 and PortalB (booster) above at -6 (y 3..5), GravityZone -4..0 (y 1..9), TempleStep
@@ -197,6 +197,7 @@ namespace Example
             gc.explosionSfx = Sfx("ExplosionSfx", gc.transform, 1);
             gc.countdownSfx = Sfx("CountdownSfx", gc.transform, 0.3f);
             gc.levelID = levelId;
+            gc.firstTo = 3;
             gc.timerText = timer;
             gc.defaultProfile = defaultProfile;
             gc.endGameProfile = Kit.Asset<PostProcessingProfile>("end_game");
@@ -294,7 +295,7 @@ namespace Example
             crowd.randomPitchMax = 1.2f;
             ParticleActivator brazier = Kit.Add<ParticleActivator>("Brazier");
             brazier.particles = Kit.Add<ParticleSystem>("BrazierParticles", brazier.transform);
-            GameObject gun = Kit.Obj("SoloGun", null, typeof(SoloGunScript), typeof(Rigidbody2D), typeof(BoxCollider2D));
+            GameObject gun = Sprite(Kit.Obj("SoloGun", null, typeof(SoloGunScript), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer)), "gun");
             gun.tag = "Debris";
             gun.layer = Layers.Debris;
             gun.transform.position = new Vector3(-7.5f, -4.5f, 0);
@@ -346,8 +347,9 @@ namespace Example
             dummy.transform.Find("PlayerHead").GetComponent<SpriteRenderer>().sprite = Kit.Asset<Sprite>("dummy_head");
             ObjectExistsCheck check = dummyPrompt.gameObject.AddComponent<ObjectExistsCheck>();
             check.disappearingObject = dummy.gameObject;
-            check.affectedObject = Sprite(Kit.Obj("DummyArrow", null, typeof(SpriteRenderer)), "arrow");
-            check.affectedObject.transform.position = new Vector3(10, -5.5f, 0);
+            // The check hides the text's parent, as the prompt's own group is shown again every frame.
+            check.affectedObject = Kit.Obj("PromptDummyHolder", dummyPrompt.tutorialText.transform);
+            dummyPrompt.tutorialText.transform.GetChild(0).SetParent(check.affectedObject.transform, false);
         }
 
         /// <summary>A prompt shown while a player stands in its box; its text starts hidden.</summary>
@@ -419,7 +421,7 @@ namespace Example
             p.bloodParticles = blood;
             p.headShotDeath = headShotDeath;
             p.groundDeath = groundDeath;
-            p.gunDetached = Kit.Obj("GunDetached", prefabs, typeof(SoloGunScript), typeof(Rigidbody2D), typeof(BoxCollider2D));
+            p.gunDetached = Sprite(Kit.Obj("GunDetached", prefabs, typeof(SoloGunScript), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer)), "gun");
             p.gunDetached.tag = "Debris";
             p.gunDetached.layer = Layers.Debris;
             p.gunDetached.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.2f);

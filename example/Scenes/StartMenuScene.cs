@@ -11,8 +11,8 @@
 //   PlayButton, OptionsButton, QuitButton: MenuButtonController (ChangeTextColour, ReturnToAnimation NAME)
 //   option rows MusicVolume, SfxVolume, Screenshake, Fullscreen, Resolution and match option rows Time, Goals,
 //   HeadType: MatchOptionsButtonController (SelectOption, DeselectOption: what selecting a row does)
-//   SceneLoader (LoadNextScene NAME), JoystickChecker, SteamAchievements, SteamTest, PlayerPrefsChecker,
-//   OverlapCircleTest (an Obstacle collider 0.3 beside it), SteamAchievementTest
+//   SceneLoader (LoadNextScene NAME), JoystickChecker, SteamAchievements, SteamTest; in the editor only:
+//   PlayerPrefsChecker, OverlapCircleTest (an Obstacle collider 0.3 beside it), SteamAchievementTest
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -108,7 +108,7 @@ namespace Example
             matchOptions.alpha = 0;
             var matchRows = new[]
             {
-                Row("Time", matchOptions.transform, "TIME", "03:00"), Row("Goals", matchOptions.transform, "GOALS TO WIN", "3"),
+                Row("Time", matchOptions.transform, "TIME", "05:00"), Row("Goals", matchOptions.transform, "GOALS TO WIN", "3"),
                 Row("HeadType", matchOptions.transform, "HEAD", "Mel"),
             };
             Image headImage = Kit.Obj("HeadImage", matchOptions.transform, typeof(Image), typeof(Animator)).GetComponent<Image>();
@@ -182,6 +182,7 @@ namespace Example
 
             var stage = Kit.Add<StageSelectController>("StageSelectController");
             stage.menuNavigationController = nav;
+            stage.timeSetting = 300;
             stage.minTimeSetting = 0;
             stage.firstHead = 0;
             stage.backScene = "StartMenu";
@@ -223,6 +224,7 @@ namespace Example
             Kit.Add<SceneLoader>("SceneLoader");
             Kit.Add<SteamAchievements>("SteamAchievements");
             Kit.Add<SteamTest>("SteamTest");
+            if (!Host.isEditor) return;
             Kit.Add<PlayerPrefsChecker>("PlayerPrefsChecker");
             var overlap = Kit.Add<OverlapCircleTest>("OverlapCircleTest");
             overlap.At(8, -4);
