@@ -15,6 +15,9 @@ namespace Example
         public static int Main(string[] args)
         {
             Host.isEditor = args.Contains("--editor");
+            string folder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "arena-game");
+            System.IO.Directory.CreateDirectory(folder);
+            PlayerPrefs.UseFile(System.IO.Path.Combine(folder, "playerprefs.txt"));
             Scenes.Register();
             Host.LoadScene("StartMenu");
             RunFrames(1);

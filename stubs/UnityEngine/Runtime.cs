@@ -1,8 +1,10 @@
 // Stand-ins for Unity's runtime services: Time, Input (its state set by the host), PlayerPrefs
-// (kept in memory), Debug (standard output), Application, Screen (a plain display), Cursor,
+// (in memory, or kept in a file that the host names), Debug (standard output), Application, Screen (a plain display), Cursor,
 // QualitySettings, Gizmos (draws nothing) and SceneManager (loads from the host's scene list).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace UnityEngine
@@ -71,14 +73,31 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+        static string file;
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => prefs.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static void SetInt(string key, int value) => prefs[key] = value;
-        public static void SetFloat(string key, float value) => prefs[key] = value;
+        public static void SetInt(string key, int value) { prefs[key] = value; Save(); }
+        public static void SetFloat(string key, float value) { prefs[key] = value; Save(); }
         public static bool HasKey(string key) => prefs.ContainsKey(key);
-        public static void DeleteKey(string key) => prefs.Remove(key);
-        public static void DeleteAll() => prefs.Clear();
-        public static void Save() { }
+        public static void DeleteKey(string key) { prefs.Remove(key); Save(); }
+        public static void DeleteAll() { prefs.Clear(); Save(); }
+
+        /// <summary>Writes every pref to the host's file, a line each: type, key and value, split by tabs.</summary>
+        public static void Save()
+        {
+            if (file == null) return;
+            File.WriteAllLines(file, prefs.Select(p => (p.Value is int ? "int" : "float") + "\t" + p.Key + "\t"
+                + ((IFormattable)p.Value).ToString(null, CultureInfo.InvariantCulture)));
+        }
+
+        /// <summary>Host: reads the prefs from this file, if it exists, and keeps every change in it.</summary>
+        public static void UseFile(string path)
+        {
+            file = path;
+            if (!File.Exists(path)) return;
+            foreach (string[] line in File.ReadAllLines(path).Select(l => l.Split('\t')))
+                prefs[line[1]] = line[0] == "int" ? (object)int.Parse(line[2], CultureInfo.InvariantCulture) : float.Parse(line[2], CultureInfo.InvariantCulture);
+        }
     }
 
     public static class Debug
