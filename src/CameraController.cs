@@ -35,8 +35,8 @@ public class CameraController : MonoBehaviour
 
         this.magnitude = magnitude;
         this.roughness = roughness;
-        this.fadeInTime = Mathf.Max(0, fadeInTime);
-        this.fadeOutTime = Mathf.Max(0, fadeOutTime);
+        this.fadeInTime = fadeInTime;
+        this.fadeOutTime = fadeOutTime;
         shakeTime = 0;
         shaking = true;
     }
@@ -79,7 +79,7 @@ public class CameraController : MonoBehaviour
         // Strength rises to 1 over the fade in, then falls back to 0 over the fade out.
         float strength = (shakeTime < fadeInTime)
             ? shakeTime / fadeInTime
-            : 1 - (shakeTime - fadeInTime) / Mathf.Max(fadeOutTime, 0.0001f);
+            : 1 - (shakeTime - fadeInTime) / fadeOutTime;
 
         Vector2 target = Random.insideUnitCircle * magnitude * strength;
         float t = Mathf.Clamp(roughness * 20f * Time.unscaledDeltaTime, 0, 1);

@@ -42,11 +42,6 @@ public class Controller2D : MonoBehaviour
     /// </summary>
     public void Move(Vector2 moveAmount, Vector2 input)
     {
-        if (coll == null)
-        {
-            coll = GetComponent<BoxCollider2D>();
-        }
-
         collisions.Reset();
 
         Bounds bounds = coll.bounds;

@@ -46,6 +46,5 @@ public class EndGameController : MonoBehaviour
     {
         endGameMenuGroup.alpha = visible ? 1f : 0f;
         endGameMenuGroup.interactable = visible;
-        endGameMenuGroup.blocksRaycasts = visible;
     }
 }

@@ -18,11 +18,6 @@ public class SteamAchievements : MonoBehaviour
     /// </summary>
     public void UnlockSteamAchievement(string id)
     {
-        if (!SteamManager.Initialized)
-        {
-            return;
-        }
-
         bool achieved;
         SteamUserStats.GetAchievement(id, out achieved);
 

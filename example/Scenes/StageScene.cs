@@ -37,13 +37,6 @@ namespace Example
     public static class Layers
     {
         public const int Player = 8, Obstacle = 9, Through = 10, Head = 11, NewHead = 12, Bullet = 13, Debris = 14;
-
-        public static void Name()
-        {
-            string[] n = LayerMask.layerNames;
-            n[Player] = "Player"; n[Obstacle] = "Obstacle"; n[Through] = "Through"; n[Head] = "Head";
-            n[NewHead] = "NewHead"; n[Bullet] = "Bullet"; n[Debris] = "Debris";
-        }
     }
 
     public static class StageScene
@@ -52,7 +45,6 @@ namespace Example
 
         public static void Build(int levelId)
         {
-            Layers.Name();
             bool tutorial = levelId == -99;
             white = Kit.Asset<Material>("white");
             plain = Kit.Asset<Material>("sprite_default");
@@ -243,7 +235,6 @@ namespace Example
             // above the frog.
             JumpPadScript frog = Trigger("Frog", -6, -4.6f, 1, 0.5f, "JumpPad", typeof(JumpPadScript), typeof(Animator), typeof(SpriteRenderer), typeof(AudioSource))
                 .GetComponent<JumpPadScript>();
-            frog.mouth = Kit.Add<FrogMouthController>("Mouth", frog.transform);
             frog.headReleasePoint = Kit.Obj("HeadReleasePoint", frog.transform).transform;
             frog.headReleasePoint.localPosition = new Vector3(0.5f, 1, 0);
             frog.headSpitDirection = new Vector2(1, 1);

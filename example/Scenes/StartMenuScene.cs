@@ -229,7 +229,6 @@ namespace Example
             var overlap = Kit.Add<OverlapCircleTest>("OverlapCircleTest");
             overlap.At(8, -4);
             var obstacle = Kit.Add<BoxCollider2D>("Obstacle");
-            Layers.Name();
             obstacle.gameObject.layer = Layers.Obstacle;
             obstacle.size = new Vector2(0.2f, 0.2f);
             obstacle.At(8.3f, -4);

@@ -56,10 +56,10 @@ namespace UnityEngine
             sceneToLoad = name;
         }
 
-        /// <summary>Unloads the scene (but for objects kept on load) and builds the named one.</summary>
+        /// <summary>Unloads the scene and builds the named one.</summary>
         public static void LoadScene(string name)
         {
-            foreach (GameObject g in objects.Where(g => !g.transform.root.gameObject.keepOnLoad).ToList()) DestroyNow(g);
+            foreach (GameObject g in objects.ToList()) DestroyNow(g);
             doomed.RemoveAll(d => d.Key.destroyed);
             activeScene = name;
             loading = true;
@@ -186,7 +186,7 @@ namespace UnityEngine
             }
         }
 
-        internal static T Clone<T>(T original, Transform parent, Vector3? position, Quaternion? rotation) where T : Object
+        internal static T Clone<T>(T original, Vector3? position, Quaternion? rotation) where T : Object
         {
             if (!(original is GameObject) && !(original is Component))
                 throw new ArgumentException("Instantiate takes a GameObject or a Component here");
@@ -196,7 +196,6 @@ namespace UnityEngine
             copy.name = source.name + "(Clone)";
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)).ToList())
                 CopyFields(pair.Key, pair.Value, map);
-            copy.transform.SetParent(parent, position.HasValue);
             if (position.HasValue) copy.transform.position = position.Value;
             if (rotation.HasValue) copy.transform.rotation = rotation.Value;
             if (copy.activeInHierarchy) Activate(copy);
@@ -270,11 +269,7 @@ namespace UnityEngine
             {
                 if (go.activeInHierarchy) Deactivate(go);
                 foreach (Transform child in go.transform) DestroyNow(child.gameObject);
-                foreach (Component c in go.components)
-                {
-                    if (c is MonoBehaviour b && b.awoken) Call(b, "OnDestroy", null);
-                    c.destroyed = true;
-                }
+                foreach (Component c in go.components) c.destroyed = true;
                 go.transform.parentField?.children.Remove(go.transform);
                 go.destroyed = true;
                 objects.Remove(go);
@@ -346,8 +341,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return Time.time >= c.readyTime;
                 case WaitForSecondsRealtime _: return Time.unscaledTime >= c.readyTime;
-                case Coroutine other: return other.done;
-                case AsyncOperation op: return op.isDone;
                 default: return frameCount >= c.readyFrame;
             }
         }
@@ -381,8 +374,5 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone;
-    }
+    public class AsyncOperation : YieldInstruction { }
 }

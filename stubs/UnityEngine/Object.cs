@@ -28,20 +28,12 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().Name + ")";
 
-        public static T Instantiate<T>(T original) where T : Object => Host.Clone(original, null, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Host.Clone(original, parent, null, null);
+        public static T Instantiate<T>(T original) where T : Object => Host.Clone(original, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            Host.Clone(original, null, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            Host.Clone(original, parent, position, rotation);
+            Host.Clone(original, position, rotation);
 
         /// <summary>Destroys the object at the end of the frame, or once t scaled seconds have passed.</summary>
         public static void Destroy(Object obj, float t = 0f) => Host.Destroy(obj, t);
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-        }
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object =>
             Host.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
@@ -50,7 +42,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        [NonSerialized] internal bool prefab, keepOnLoad;
+        [NonSerialized] internal bool prefab;
         bool active = true;
         public string tag = "Untagged";
         public int layer;
@@ -89,7 +81,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+                if (GetComponent(r.type) == null) AddComponent(r.type);
             Component c = Attach((Component)Activator.CreateInstance(type, true));
             if (activeInHierarchy) Host.Awaken(c);
             return c;
@@ -140,7 +132,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => owner.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public bool CompareTag(string t) => owner.tag == t;
-        public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
     }
 
     public class Transform : Component, IEnumerable
@@ -193,7 +184,6 @@ namespace UnityEngine
             get => parentField == null ? localPosition : parentField.TransformPoint(localPosition);
             set => localPosition = parentField == null ? value : parentField.InverseTransformPoint(value);
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -201,7 +191,6 @@ namespace UnityEngine
             Vector3 s = lossyScale, v = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(v.x / s.x, v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
-        public void Translate(Vector3 translation) => position += rotation * translation;
         public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
     }
 
@@ -239,11 +228,8 @@ namespace UnityEngine
             return Host.StartCoroutine(this, (IEnumerator)routine, methodName);
         }
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(c => c.owner == this && c.root == routine);
-        public void StopCoroutine(Coroutine routine) => Host.StopCoroutines(c => c == routine);
         public void StopCoroutine(string methodName) => Host.StopCoroutines(c => c.owner == this && c.methodName == methodName);
-        public void StopAllCoroutines() => Host.StopCoroutines(c => c.owner == this && (c.methodName == null || !c.methodName.StartsWith("Invoke:")));
 
-        public void Invoke(string methodName, float time) => Host.StartCoroutine(this, Repeat(methodName, time, -1), "Invoke:" + methodName);
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Host.StartCoroutine(this, Repeat(methodName, time, repeatRate), "Invoke:" + methodName);
         IEnumerator Repeat(string methodName, float time, float rate)
@@ -252,7 +238,6 @@ namespace UnityEngine
             do
             {
                 Host.Call(this, methodName, null);
-                if (rate < 0) yield break;
                 yield return new WaitForSeconds(rate);
             } while (true);
         }
@@ -265,8 +250,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type type) { m_Type0 = type; }
+        internal readonly Type type;
+        public RequireComponent(Type type) { this.type = type; }
     }
     public abstract class PropertyAttribute : Attribute { }
     public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }

@@ -24,7 +24,6 @@ namespace UnityEngine
             }
         }
         public virtual Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.zero);
-        internal bool Live => !destroyed && enabled && gameObject.activeInHierarchy && !gameObject.transform.root.gameObject.prefab;
     }
 
     public class BoxCollider2D : Collider2D
@@ -75,16 +74,12 @@ namespace UnityEngine
         public Collider2D collider;
         public ContactPoint2D[] contacts;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
         public float distance;
-        public Vector2 point;
-        public Vector2 normal;
-        public Transform transform => collider?.transform;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
@@ -243,7 +238,6 @@ namespace UnityEngine
             {
                 Bounds b = c.bounds;
                 float near = 0, far = distance;
-                Vector2 normal = Vector2.zero;
                 bool miss = false;
                 for (int axis = 0; axis < 2 && !miss; axis++)
                 {
@@ -251,14 +245,13 @@ namespace UnityEngine
                     float lo = Get(b.min, axis), hi = Get(b.max, axis);
                     if (Math.Abs(dir) < 1e-8f) { miss = o < lo || o > hi; continue; }
                     float t1 = (lo - o) / dir, t2 = (hi - o) / dir;
-                    float sign = -Math.Sign(dir);
                     if (t1 > t2) (t1, t2) = (t2, t1);
-                    if (t1 > near) { near = t1; normal = axis == 0 ? new Vector2(sign, 0) : new Vector2(0, sign); }
+                    near = Math.Max(near, t1);
                     far = Math.Min(far, t2);
                     miss = near > far;
                 }
                 if (!miss && near < best.distance)
-                    best = new RaycastHit2D { collider = c, distance = near, point = origin + direction * near, normal = normal };
+                    best = new RaycastHit2D { collider = c, distance = near };
             }
             return best.collider == null ? default : best;
         }

@@ -31,7 +31,6 @@ namespace UnityEngine
     public class TrailRenderer : Renderer
     {
         public Color startColor = Color.white, endColor = Color.white;
-        public float time = 1f;
         public void Clear() { }
     }
 
@@ -44,7 +43,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public struct MinMaxCurve
@@ -109,13 +107,9 @@ namespace UnityEngine
         public void Play(string stateName, int layer = -1, float time = 0f) { state = stateName; normalizedTime = time; playing = true; }
         public void Play(int stateHash, int layer = -1, float time = 0f) => Play(names.TryGetValue(stateHash, out string n) ? n : stateHash.ToString(), layer, time);
         public void StopPlayback() => playing = false;
-        public void SetTrigger(string name) => parameters[StringToHash(name)] = true;
         public void SetTrigger(int id) => parameters[id] = true;
-        public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => parameters[id] = value;
-        public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => parameters[id] = value;
-        public float GetFloat(int id) => parameters.TryGetValue(id, out object v) ? (float)v : 0f;
     }
 
     public class AudioSource : Behaviour

@@ -114,7 +114,6 @@ namespace UnityEngine
         public static RuntimePlatform platform => Host.isEditor ? RuntimePlatform.WindowsEditor
             : OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
             : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => Host.isEditor;
         public static void Quit() => Host.quitRequested = true;
     }
 
@@ -162,7 +161,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             Host.RequestLoad(sceneName);
-            return new AsyncOperation { isDone = false };
+            return new AsyncOperation();
         }
         public static Scene GetActiveScene() =>
             new Scene { name = Host.activeScene };

@@ -21,7 +21,6 @@ namespace UnityEngine.UI
 
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
         public void Select() => EventSystems.EventSystem.current?.SetSelectedGameObject(gameObject);
     }
 
