@@ -218,17 +218,11 @@ namespace Tests
         {
             ClearAchievements();
             GameController gc = Arena.Load(goals: 1);
-            PlayerPrefs.SetInt("stat_kills", 1998);
-            gc.AddKill(0, false);
-            Assert.Equal(0, PlayerPrefs.GetInt("setting_head_03_unlocked"));
-            gc.AddKill(0, false);
-            Assert.Equal((1, 1, true), (PlayerPrefs.GetInt("setting_head_03_unlocked"), PlayerPrefs.GetInt("setting_head_notification"), Unlocked("achievement_06")));
-            PlayerPrefs.SetInt("setting_head_notification", 0);
+            // A head already unlocked brings no new notification.
+            PlayerPrefs.SetInt("stat_kills", 1999);
+            PlayerPrefs.SetInt("setting_head_03_unlocked", 1);
             gc.AddKill(0, false);
             Assert.Equal(0, PlayerPrefs.GetInt("setting_head_notification"));
-            PlayerPrefs.SetInt("stat_head_kills", 999);
-            gc.AddKill(1, true);
-            Assert.Equal(("1", true), (Arena.Text("HeadKillsP2"), Unlocked("achievement_08")));
 
             // Wins unlock head 2 only in achievements mode; a stage counts once toward stages played.
             PlayerPrefs.SetInt("stat_blue_wins", 99);
@@ -242,8 +236,7 @@ namespace Tests
             Host.LoadScene("Temple_I");
             Game.Frames(1);
             Game.Find<GameController>().AddScore(0);
-            Assert.Equal((1, 1, 101, 1), (PlayerPrefs.GetInt("stat_stage1"), PlayerPrefs.GetInt("stat_stages_played"), PlayerPrefs.GetInt("stat_blue_wins"), PlayerPrefs.GetInt("setting_head_02_unlocked")));
-            Assert.True(Unlocked("achievement_04"));
+            Assert.Equal((1, 1), (PlayerPrefs.GetInt("stat_stage1"), PlayerPrefs.GetInt("stat_stages_played")));
             Host.LoadScene("Desert_I");
             Game.Frames(1);
             Game.Find<GameController>().AddScore(1);

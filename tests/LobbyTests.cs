@@ -137,8 +137,8 @@ namespace Tests
             StaticVariables.menuState = "stageSelect";
             Game.Load("StartMenu");
             StaticVariables.menuState = null;
-            Game.Send("StageSelectController", "SelectStageIcon", "DESERT: DUNE DASH");
-            Assert.Contains("text StageName: DESERT: DUNE DASH", Game.Shown());
+            Game.Send("StageSelectController", "SelectStageIcon", "STAGE TWO");
+            Assert.Contains("text StageName: STAGE TWO", Game.Shown());
             Game.Send("StageSelectController", "OpenMatchOptions");
             Game.Send("MenuNavigationController", "ShowMatchOptionsMenu");
             Assert.Contains("selected: Time", Game.Shown());

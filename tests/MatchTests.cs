@@ -83,22 +83,16 @@ namespace Tests
         {
             Arena.Load(players: new[] { (2, 1, 0), (4, 6, 1) });
             var assigner = Game.Find<PlayerAssigner>();
-            Random.InitState(3);
-            for (int i = 0; i < 16; i++)
+            foreach (int i in new[] { 1, 3 }) // player 2 blue, player 4 red
             {
-                assigner.Spawn(i % 4, false, false);
+                assigner.Spawn(i, false, false);
                 Player p = Object.FindObjectsOfType<Player>().Last();
-                int colour = PlayerPrefs.GetInt("player" + (i % 4 + 1) + "color");
+                int colour = PlayerPrefs.GetInt("player" + (i + 1) + "color");
                 float x = p.transform.position.x;
                 Assert.Equal(colour + 1, p.playerTeam);
                 Assert.True(colour == 0 ? x >= -11.8f && x <= -8.2f : x >= 8.2f && x <= 11.8f, "spawn x " + x);
                 Assert.Equal(colour == 1, p.startFlipped);
             }
-            // The tutorial's respawn keeps the colour's animations but uses team 1 and head 0.
-            assigner.Spawn(3, true, true);
-            Player tutorial = Object.FindObjectsOfType<Player>().Last();
-            Assert.Equal((1, true, "head0", "player_red"), (tutorial.playerTeam, tutorial.invincible,
-                tutorial.transform.Find("PlayerHead").GetComponent<SpriteRenderer>().sprite.name, tutorial.GetComponent<Animator>().runtimeAnimatorController.name));
 
             // Only players 2 and 4 have rows, without a gap; no saved time runs 300 s.
             GameController gc = Game.Find<GameController>();

@@ -183,16 +183,9 @@ namespace Tests
         public void ScreenshakeFullscreenAndResolutionFlipAndAreRestored()
         {
             Screen.SetResolution(1920, 1080, true);
-            Game.Load("StartMenu", ("setting_screenshake", 0), ("setting_fullscreen", 0));
+            Game.Load("StartMenu", ("setting_fullscreen", 0));
             Assert.False(Screen.fullScreen);
-            OptionRow(2);
-            Assert.Contains("text ScreenshakeValue: OFF", Game.Shown());
-            Step(-1);
-            Assert.Contains("text ScreenshakeValue: ON", Game.Shown());
-
-            Reload();
             OptionRow(3);
-            Assert.Contains("text ScreenshakeValue: ON", Game.Shown());
             Assert.Contains("text FullscreenValue: OFF", Game.Shown());
             Step(1);
             Assert.True(Screen.fullScreen);

@@ -10,25 +10,12 @@ namespace Tests
     public class PauseTutorialTests
     {
         /// <summary>The scene with player 1 alone (blue, head 0 unless set); a saved time setting if given.</summary>
-        static GameController Load(string scene, float time = -1, int head = 0, int colour = 0)
-        {
-            Host.Reset();
-            Host.isEditor = false;
-            Example.Scenes.Register();
-            for (int n = 2; n <= 4; n++) PlayerPrefs.SetInt("Player" + n, -1);
-            PlayerPrefs.SetInt("player1head", head);
-            PlayerPrefs.SetInt("player1color", colour);
-            if (time >= 0) PlayerPrefs.SetFloat("setting_time", time);
-            Host.LoadScene(scene);
-            Host.Frame();
-            return Game.Find<GameController>();
-        }
+        static GameController Load(string scene, float? time = null, int head = 0, int colour = 0) =>
+            Arena.Load(scene, time, players: new[] { (1, head, colour) });
 
         static Player P1 => Object.FindObjectsOfType<Player>().FirstOrDefault(p => !p.isDummy);
         static GameObject Selected => EventSystem.current.currentSelectedGameObject;
         static CanvasGroup Prompt(string name) => GameObject.Find(name).GetComponent<TutorialTextScript>().tutorialText;
-
-        static void Put(Component c, float x, float y) => c.transform.position = new Vector3(x, y, 0);
 
         [Fact]
         public void PauseStopsTheMatchShowsTheMenuAndResumes()
@@ -166,7 +153,7 @@ namespace Tests
             Assert.Equal((1f, 0f), (move.alpha, head.alpha));
 
             // Leaving the box fades the prompt out over 0.25 s; a pause freezes the fade and hides it.
-            Put(p, 4, -7.4f);
+            Arena.Put(p, 4, -7.4f);
             Game.Frames(8);
             Assert.InRange(move.alpha, 0.3f, 0.8f);
             Game.Press("Pause");
@@ -180,7 +167,7 @@ namespace Tests
             Assert.Equal(0f, move.alpha);
 
             // Shooting the dummy ends its prompt for good, with its player still in the box.
-            Put(p, 6, -7.55f);
+            Arena.Put(p, 6, -7.55f);
             Game.Seconds(0.5f);
             Assert.Contains("text PromptDummyText: SHOOT THE DUMMY!", Game.Shown());
             Game.Press("Fire1_P1");
@@ -189,7 +176,7 @@ namespace Tests
             Assert.DoesNotContain("PromptDummyText", Game.Shown());
 
             // The head prompt shows only while its player carries the head, the move prompt only while not.
-            Put(p, 0.6f, -6.65f);
+            Arena.Put(p, 0.6f, -6.65f);
             Game.Seconds(0.5f);
             Assert.True(p.carryingHead);
             Assert.Equal(1f, head.alpha);
@@ -197,7 +184,7 @@ namespace Tests
             Game.Seconds(0.5f);
             Assert.False(p.carryingHead);
             Assert.Equal(0f, head.alpha);
-            Put(p, -10, -7.4f);
+            Arena.Put(p, -10, -7.4f);
             Game.Seconds(0.5f);
             Assert.Equal((1f, 0f), (move.alpha, head.alpha));
         }

@@ -11,19 +11,12 @@ namespace Tests
         /// <summary>Temple_I with player 1 alone; the first head has landed on the temple step.</summary>
         static Player Load()
         {
-            Game.Load("Temple_I", ("Player2", -1), ("Player3", -1), ("Player4", -1));
+            Arena.Load(players: new[] { (1, 0, 0) });
             Game.Frames(60);
             return Game.Find<Player>();
         }
 
-        static T Put<T>(T c, float x, float y) where T : Component
-        {
-            c.transform.position = new Vector3(x, y, 0);
-            return c;
-        }
-
         static Rigidbody2D Body(string name) => GameObject.Find(name).GetComponent<Rigidbody2D>();
-        static int Count(string name) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name);
 
         [Fact]
         public void FrogSwallowsAHeadAndSpitsItWhenShotOrStomped()
@@ -31,7 +24,7 @@ namespace Tests
             Player p = Load();
             JumpPadScript frog = Game.Find<JumpPadScript>();
             Animator anim = frog.GetComponent<Animator>();
-            Rigidbody2D head = Put(Body("Head"), -6, -4.4f);
+            Rigidbody2D head = Arena.Put(Body("Head"), -6, -4.4f);
             head.velocity = new Vector2(-20, 2);
             Game.Frames(2);
             Assert.True(frog.swallowedHead);
@@ -40,7 +33,7 @@ namespace Tests
             Assert.Equal("frog_eat", anim.state);
 
             // Player 1 on the platform turns left and shoots the frog: a silent spit after 0.2 s.
-            Put(p, -4.5f, -4.3f);
+            Arena.Put(p, -4.5f, -4.3f);
             Input.SetAxis("Horizontal_P1", -1);
             Game.Frames(2);
             Input.SetAxis("Horizontal_P1", 0);
@@ -63,14 +56,14 @@ namespace Tests
             Assert.Equal("frog_hit", anim.state);
 
             // A stomp spits a swallowed head with a croak; a head gone while swallowed idles the frog.
-            Put(head, -6, -4.4f);
+            Arena.Put(head, -6, -4.4f);
             Game.Frames(2);
-            Put(p, -6, -4.3f);
+            Arena.Put(p, -6, -4.3f);
             Game.Frames(2);
             Assert.Equal(("frog_spit", 1), (anim.state, frog.GetComponent<AudioSource>().playCount));
             Game.Seconds(0.3f);
             Assert.Null(head.transform.parent);
-            Put(head, -6, -4.4f);
+            Arena.Put(head, -6, -4.4f);
             Game.Frames(2);
             Object.Destroy(head.gameObject);
             Game.Frames(31);
@@ -88,7 +81,7 @@ namespace Tests
         public void PortalsMoveHeadsAndDebrisBoostOnlyFromTheBoosterAndDestroyBullets()
         {
             Player p = Load();
-            Rigidbody2D head = Put(Body("Head"), 12.5f, -1);
+            Rigidbody2D head = Arena.Put(Body("Head"), 12.5f, -1);
             head.velocity = new Vector2(3, 1);
             Game.Frames(2);
             Assert.InRange(head.transform.position.x, -3.5f, -3.3f);
@@ -98,7 +91,7 @@ namespace Tests
             Assert.True(GameObject.Find("PortalB").GetComponent<PortalController>().sparks.isPlaying);
 
             // The booster sends the head out with its boost alone, after the frame.
-            Put(head, -6, 4);
+            Arena.Put(head, -6, 4);
             head.velocity = new Vector2(-5, -5);
             Game.Frames(2);
             Assert.Equal(11f, head.transform.position.x, 1);
@@ -109,32 +102,32 @@ namespace Tests
             Assert.Equal(2, PlayerPrefs.GetInt("stat_headsteleported"));
 
             // Debris gets two thirds of the head boost and is teleported once only.
-            Rigidbody2D gun = Put(Body("SoloGun"), -6, 4);
+            Rigidbody2D gun = Arena.Put(Body("SoloGun"), -6, 4);
             Game.Frames(2);
             Assert.Equal((11f, "Untagged"), (gun.transform.position.x, gun.tag));
             Assert.InRange(gun.velocity.y, 9.5f, 10);
-            Put(gun, 12.5f, -1);
+            Arena.Put(gun, 12.5f, -1);
             Game.Frames(2);
             Assert.Equal(12.5f, gun.transform.position.x, 1);
             Assert.Equal(1, PlayerPrefs.GetInt("stat_gunsteleported"));
 
             Object.Instantiate(p.bullet, new Vector3(12.5f, -1, 0), Quaternion.identity);
             Game.Frames(2);
-            Assert.Equal(0, Count("Bullet(Clone)"));
+            Assert.Equal(0, Arena.Count("Bullet(Clone)"));
         }
 
         [Fact]
         public void FastHeadsLeaveSplatsScaledBySpeedAndTurnedToTheWall()
         {
             Load();
-            Rigidbody2D head = Put(Body("Head"), -15.6f, 0);
+            Rigidbody2D head = Arena.Put(Body("Head"), -15.6f, 0);
             head.velocity = new Vector2(-10, -1.5f);
             Game.Frames(10);
-            Assert.Equal(0, Count("BloodSplat(Clone)"));
+            Assert.Equal(0, Arena.Count("BloodSplat(Clone)"));
 
-            Put(head, 15.6f, 0);
+            Arena.Put(head, 15.6f, 0);
             head.velocity = new Vector2(10, 9);
-            for (int i = 0; i < 10 && Count("BloodSplat(Clone)") == 0; i++) Game.Frames(1);
+            for (int i = 0; i < 10 && Arena.Count("BloodSplat(Clone)") == 0; i++) Game.Frames(1);
             Transform splat = Object.FindObjectsOfType<Transform>().Single(t => t.name == "BloodSplat(Clone)");
             float speed = head.velocity.magnitude;
             Assert.InRange(speed, 8, 9);
@@ -161,18 +154,18 @@ namespace Tests
             // Clouds drift left and jump two widths right once a full width off to the left.
             Rigidbody2D clouds = Body("Clouds");
             Assert.Equal(new Vector2(-0.5f, 0), clouds.velocity);
-            Put(clouds, -19.9f, 7);
+            Arena.Put(clouds, -19.9f, 7);
             Game.Frames(2);
             Assert.InRange(clouds.transform.position.x, -20, -19.9f);
-            Put(clouds, -20.05f, 7);
+            Arena.Put(clouds, -20.05f, 7);
             Game.Frames(1);
             Assert.InRange(clouds.transform.position.x, 19.9f, 19.96f);
 
             // The loose gun's gravity flips in the gravity zone and back out of it.
-            Rigidbody2D gun = Put(Body("SoloGun"), -2, 4.5f);
+            Rigidbody2D gun = Arena.Put(Body("SoloGun"), -2, 4.5f);
             Game.Frames(2);
             Assert.Equal(-1f, gun.gravityScale);
-            Put(gun, 10, 0);
+            Arena.Put(gun, 10, 0);
             Game.Frames(2);
             Assert.Equal(1f, gun.gravityScale);
 
@@ -180,7 +173,7 @@ namespace Tests
             GameObject text = Game.Find<TempleStepController>().playBallText;
             Game.Seconds(1);
             Assert.False(text.activeSelf);
-            Put(Body("Head"), 0, -6);
+            Arena.Put(Body("Head"), 0, -6);
             for (int i = 0; i < 30 && !text.activeSelf; i++) Game.Frames(1);
             Assert.True(text.activeSelf);
             Time.timeScale = 0;
@@ -197,12 +190,12 @@ namespace Tests
             CanvasGroup panel = GameObject.Find("ScorePanel").GetComponent<CanvasGroup>();
             Assert.Equal(1f, panel.alpha);
             var body = new GameObject("Body", typeof(BoxCollider2D)) { layer = Example.Layers.Player };
-            Put(body.transform, 0, 7.5f);
+            Arena.Put(body.transform, 0, 7.5f);
             Game.Frames(9);
             Assert.InRange(panel.alpha, 0.3f, 0.8f);
             Game.Seconds(0.3f);
             Assert.Equal(0f, panel.alpha);
-            Put(body.transform, 0, 0);
+            Arena.Put(body.transform, 0, 0);
             Game.Seconds(0.4f);
             Assert.Equal(1f, panel.alpha);
         }
