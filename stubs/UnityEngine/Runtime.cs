@@ -76,11 +76,19 @@ namespace UnityEngine
         static string file;
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => prefs.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static void SetInt(string key, int value) { prefs[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { prefs[key] = value; Save(); }
+        public static void SetInt(string key, int value) => Set(key, value);
+        public static void SetFloat(string key, float value) => Set(key, value);
         public static bool HasKey(string key) => prefs.ContainsKey(key);
-        public static void DeleteKey(string key) { prefs.Remove(key); Save(); }
+        public static void DeleteKey(string key) { if (prefs.Remove(key)) Save(); }
         public static void DeleteAll() { prefs.Clear(); Save(); }
+
+        /// <summary>The file is written only when a value changes, not on every repeated set.</summary>
+        static void Set(string key, object value)
+        {
+            if (prefs.TryGetValue(key, out object old) && old.Equals(value)) return;
+            prefs[key] = value;
+            Save();
+        }
 
         /// <summary>Writes every pref to the host's file, a line each: type, key and value, split by tabs.</summary>
         public static void Save()
