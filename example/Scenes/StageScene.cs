@@ -286,11 +286,7 @@ namespace Example
             crowd.randomPitchMax = 1.2f;
             ParticleActivator brazier = Kit.Add<ParticleActivator>("Brazier");
             brazier.particles = Kit.Add<ParticleSystem>("BrazierParticles", brazier.transform);
-            GameObject gun = Sprite(Kit.Obj("SoloGun", null, typeof(SoloGunScript), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer)), "gun");
-            gun.tag = "Debris";
-            gun.layer = Layers.Debris;
-            gun.transform.position = new Vector3(-7.5f, -4.5f, 0);
-            gun.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.2f);
+            LooseGun("SoloGun", null).transform.position = new Vector3(-7.5f, -4.5f, 0);
 
             // The score panel fades while a player is under it.
             UIFadeScript fade = Kit.Add<UIFadeScript>("ScoreFade");
@@ -412,10 +408,7 @@ namespace Example
             p.bloodParticles = blood;
             p.headShotDeath = headShotDeath;
             p.groundDeath = groundDeath;
-            p.gunDetached = Sprite(Kit.Obj("GunDetached", prefabs, typeof(SoloGunScript), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer)), "gun");
-            p.gunDetached.tag = "Debris";
-            p.gunDetached.layer = Layers.Debris;
-            p.gunDetached.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.2f);
+            p.gunDetached = LooseGun("GunDetached", prefabs);
 
             p.matWhite = white;
             p.playerAnimator = go.GetComponent<Animator>();
@@ -512,6 +505,16 @@ namespace Example
                 texts[i].enabled = false;
             }
             return texts;
+        }
+
+        /// <summary>A gun lying loose (the scenery's and the one a dying player drops): debris under SoloGunScript.</summary>
+        static GameObject LooseGun(string name, Transform parent)
+        {
+            GameObject gun = Sprite(Kit.Obj(name, parent, typeof(SoloGunScript), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer)), "gun");
+            gun.tag = "Debris";
+            gun.layer = Layers.Debris;
+            gun.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.2f);
+            return gun;
         }
 
         static Transform Point(string name, Transform parent, float x, float y)
