@@ -25,10 +25,9 @@ namespace Tests
             return log.ToString();
         }
 
-        /// <summary>StartMenu as the editor starts it, with its check objects.</summary>
+        /// <summary>StartMenu loaded again as the editor starts it, with its check objects.</summary>
         static void LoadInEditor()
         {
-            Game.Load("StartMenu");
             Host.isEditor = true;
             Host.LoadScene("StartMenu");
             Host.Frame();
