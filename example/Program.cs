@@ -15,7 +15,7 @@ namespace Example
         public static int Main(string[] args)
         {
             Host.isEditor = args.Contains("--editor");
-            string folder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "arena-game");
+            string folder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "arena-game");
             System.IO.Directory.CreateDirectory(folder);
             PlayerPrefs.UseFile(System.IO.Path.Combine(folder, "playerprefs.txt"));
             Scenes.Register();
