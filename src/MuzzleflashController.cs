@@ -14,8 +14,8 @@ public class MuzzleflashController : MonoBehaviour
         if (transform.localRotation.eulerAngles.z != 0)
         {
             Quaternion newRotation = newSmoke.transform.localRotation;
-            // Only the raw quaternion z component is copied, not the angle.
-            newRotation.z = transform.localRotation.z;
+            // Only the z angle is copied.
+            newRotation = Quaternion.Euler(0, 0, transform.localRotation.eulerAngles.z);
             newSmoke.transform.localRotation = newRotation;
         }
     }

@@ -18,8 +18,8 @@ public class PlayerAssigner : MonoBehaviour
     private int maxPlayers = 4;
     private Player[] players = new Player[4];
 
-    int[] blueTeamPlayers = new int[2];
-    int[] redTeamPlayers = new int[2];
+    int[] blueTeamPlayers = { -1, -1 };
+    int[] redTeamPlayers = { -1, -1 };
 
     void Start()
     {

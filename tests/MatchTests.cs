@@ -83,6 +83,7 @@ namespace Tests
         {
             Arena.Load(players: new[] { (2, 1, 0), (4, 6, 1) });
             var assigner = Game.Find<PlayerAssigner>();
+            Assert.Equal((1, 3), (assigner.GetTeamPlayers("blue")[0], assigner.GetTeamPlayers("red")[0]));
             foreach (int i in new[] { 1, 3 }) // player 2 blue, player 4 red
             {
                 assigner.Spawn(i, false, false);
@@ -155,6 +156,12 @@ namespace Tests
             Game.Seconds(0.3f);
             Game.Press("Fire1_P1");
             Assert.Equal(2, p.doubleJump);
+
+            // The flash's animation event puts out smoke turned as the flash is.
+            GameObject.Find("Muzzleflash(Clone)").transform.localRotation = Quaternion.Euler(0, 0, 120);
+            Game.Send("Muzzleflash(Clone)", "SpawnSmoke");
+            Transform smoke = Object.FindObjectsOfType<Transform>().Last(t => t.name == "MuzzleSmoke(Clone)");
+            Assert.Equal(120, smoke.localRotation.eulerAngles.z, 1);
             Assert.Equal(0, Host.exceptions);
         }
 
