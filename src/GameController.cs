@@ -516,6 +516,7 @@ public class GameController : MonoBehaviour
         music.Stop();
 
         gameOver = true;
+        timerIsRunning = false;
 
         Camera.main.GetComponent<PostProcessingBehaviour>().profile = endGameProfile;
         for (int i = 0; i < scoreTabs.Length; i++)

@@ -184,8 +184,8 @@ public class HeadScript : MonoBehaviour
                 return;
             case "Wind":
                 headFloating = false;
-                // StopFloat resets to the gravity read in Start, also undoing any flip made while
-                // floating.
+                // StopFloat resets to the default gravity, which FlipGravity keeps flipped while
+                // inside a flipped-gravity zone.
                 StartCoroutine(StopFloat(0.0f));
                 return;
         }
@@ -231,6 +231,7 @@ public class HeadScript : MonoBehaviour
     private void FlipGravity()
     {
         rb2d.gravityScale *= -1;
+        defaultGravity *= -1;
     }
 
     IEnumerator StopFloat(float delay)

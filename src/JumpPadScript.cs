@@ -77,7 +77,8 @@ public class JumpPadScript : MonoBehaviour
             ReleaseHead(true);
         }
 
-        if (coll.CompareTag("Head"))
+        // A head already held or being spat keeps the frog until it is released.
+        if (coll.CompareTag("Head") && head == null)
         {
             head = coll.gameObject;
             AttachHeadToFrog(head);
@@ -153,6 +154,14 @@ public class JumpPadScript : MonoBehaviour
     IEnumerator SpitOutHead()
     {
         yield return new WaitForSeconds(0.2f);
+
+        // The head may have been destroyed elsewhere during the delay.
+        if (head == null)
+        {
+            spittingInProgress = false;
+            frogBusy = false;
+            yield break;
+        }
 
         head.transform.position = headReleasePoint.position;
 

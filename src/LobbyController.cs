@@ -125,6 +125,7 @@ public class LobbyController : MonoBehaviour
     private void UnFocus()
     {
         pageVisible = false;
+        CancelInvoke("ControllerCheck");
     }
 
     //controller checker

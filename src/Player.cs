@@ -279,12 +279,16 @@ public class Player : MonoBehaviour
 			{
 				// Walking off a ledge only counts as falling after 5 consecutive frames without
 				// ground. This stops small bumps from triggering the air animation. The counter
-				// resets only in Landed.
+				// resets on ground contact.
 				fallFrameCount++;
 				if (fallFrameCount >= 5)
 				{
 					Falling();
 				}
+			}
+			else if (controller.collisions.below)
+			{
+				fallFrameCount = 0;
 			}
 		}
 		else
@@ -300,6 +304,10 @@ public class Player : MonoBehaviour
 				{
 					Falling();
 				}
+			}
+			else if (controller.collisions.above)
+			{
+				fallFrameCount = 0;
 			}
 		}
 

@@ -59,9 +59,9 @@ public class PortalController : MonoBehaviour
             // The trail is disabled before the move so no streak is drawn across the jump.
             headObject.GetComponentInChildren<TrailRenderer>().enabled = false;            
             headObject.transform.position = destination.position;
-            // The coroutine reads the headObject field, so a second head entering before it runs
-            // replaces which head gets re-enabled.
-            StartCoroutine(EnableTrailRenderer());
+            // The coroutine is handed this head, so a second head entering before it runs
+            // does not change which head gets re-enabled.
+            StartCoroutine(EnableTrailRenderer(headObject));
 
             if (isBooster)
             {
@@ -112,7 +112,7 @@ public class PortalController : MonoBehaviour
         }
     }
 
-    IEnumerator EnableTrailRenderer()
+    IEnumerator EnableTrailRenderer(GameObject headObject)
     {
         yield return new WaitForEndOfFrame(); // wait a frame for trailrenderer to reset
         // Clear drops the points recorded before the teleport.

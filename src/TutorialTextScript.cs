@@ -27,6 +27,7 @@ public class TutorialTextScript: MonoBehaviour {
 	public void FadeIn(float time) {
 			fadeIn = true;
 			fadeOut = false;
+			StopAllCoroutines();
 			// Fades start from the current alpha, so reversing mid-fade continues from where the
 			// last one stopped.
 			StartCoroutine(FadeCanvasGroup(tutorialText, tutorialText.alpha, 1, time));
@@ -35,6 +36,7 @@ public class TutorialTextScript: MonoBehaviour {
 	public void FadeOut(float time) {
 			fadeOut = true;
 			fadeIn = false;
+			StopAllCoroutines();
 			StartCoroutine(FadeCanvasGroup(tutorialText, tutorialText.alpha, 0, time));
 	}
 

@@ -20,12 +20,14 @@ public class UIFadeScript : MonoBehaviour {
 	private void FadeIn(float time) {
 			fadeIn = true;
 			fadeOut = false;
+			StopAllCoroutines();
 			StartCoroutine(FadeCanvasGroup(scorePanel, scorePanel.alpha, 1, time));
 	}
 
 	private void FadeOut(float time) {
 			fadeOut = true;
 			fadeIn = false;
+			StopAllCoroutines();
 			StartCoroutine(FadeCanvasGroup(scorePanel, scorePanel.alpha, 0, time));
 	}
 

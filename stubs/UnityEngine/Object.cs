@@ -229,6 +229,8 @@ namespace UnityEngine
         }
         public void StopCoroutine(IEnumerator routine) => Host.StopCoroutines(c => c.owner == this && c.root == routine);
         public void StopCoroutine(string methodName) => Host.StopCoroutines(c => c.owner == this && c.methodName == methodName);
+        public void StopAllCoroutines() => Host.StopCoroutines(c => c.owner == this);
+        public void CancelInvoke(string methodName) => StopCoroutine("Invoke:" + methodName);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Host.StartCoroutine(this, Repeat(methodName, time, repeatRate), "Invoke:" + methodName);
