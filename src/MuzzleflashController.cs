@@ -13,9 +13,8 @@ public class MuzzleflashController : MonoBehaviour
         GameObject newSmoke = Instantiate(muzzleSmoke, transform.position, Quaternion.identity);
         if (transform.localRotation.eulerAngles.z != 0)
         {
-            Quaternion newRotation = newSmoke.transform.localRotation;
             // Only the z angle is copied.
-            newRotation = Quaternion.Euler(0, 0, transform.localRotation.eulerAngles.z);
+            Quaternion newRotation = Quaternion.Euler(0, 0, transform.localRotation.eulerAngles.z);
             newSmoke.transform.localRotation = newRotation;
         }
     }
