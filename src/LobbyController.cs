@@ -406,7 +406,7 @@ public class LobbyController : MonoBehaviour
         bool head_selected = false;
         
         //check head against other players 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < maxPlayers; i++)
         {
             // Only a ready player locks a head; two unready players may share one.
             if (((i != indexPlayerNo) && (selectedIcons[i] == index)) && playerIsReady[i])
@@ -545,7 +545,7 @@ public class LobbyController : MonoBehaviour
 
         //check if a player selected this head before
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < maxPlayers; i++)
         {
             // When more than one player matches, the last matching slot is returned.
             if (i != indexPlayerNo && (selectedIcons[i] == selectedIcons[indexPlayerNo]))

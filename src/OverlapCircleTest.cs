@@ -18,7 +18,7 @@ public class OverlapCircleTest : MonoBehaviour
     /// </summary>
     private void CheckOverlapCircle()
     {
-        Collider2D isOverlapping = Physics2D.OverlapCircle(gameObject.transform.position, 0.5f, (int)obstacleMask);
+        Collider2D isOverlapping = Physics2D.OverlapCircle(gameObject.transform.position, 0.5f, obstacleMask);
         Debug.Log("overlapping with" + isOverlapping);
     }
 }

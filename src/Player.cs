@@ -436,10 +436,10 @@ public class Player : MonoBehaviour
 
 		//get references for the new muzzle flash, firing either up or down depending on direction
 		GameObject newBullet = Instantiate(bullet, new Vector2(transform.position.x - 0.03f, transform.position.y - 0.75f),
-			Quaternion.Euler(new Vector3(0, 0, 90))) as GameObject;
+			Quaternion.Euler(new Vector3(0, 0, 90)));
 
 		GameObject muzzleFlash = Instantiate(muzzleflash, new Vector2(transform.position.x, transform.position.y - 0.25f),
-			Quaternion.Euler(new Vector3(0, 0, randomRot))) as GameObject;
+			Quaternion.Euler(new Vector3(0, 0, randomRot)));
 
 		//assign the newly created bullet its player ID so it can credit kills properly;
 		newBullet.GetComponent<Mover>().id = playerId;
